@@ -113,7 +113,7 @@ public static class Program {
 
 	// Runs frames; answers a scene load: the game scene is built anew, the title scene ends the run.
 	static bool Frames(float seconds){
-		for( int i = 0; i < Mathf.RoundToInt(seconds * 64); i++ ){
+		for( int i = 0; i < Mathf.RoundToInt(seconds / Time.deltaTime); i++ ){
 			Engine.Frame();
 			if( SceneManager.requested == 1 ){
 				Console.WriteLine("scene: game, level " + TitleScript.levelIndex);
@@ -165,7 +165,7 @@ public static class Program {
 			default:
 				throw new FormatException();
 		}
-		return Frames(1 / 64f);
+		return Frames(Time.deltaTime);
 	}
 
 	static string Name(Color c){
