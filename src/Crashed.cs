@@ -187,7 +187,6 @@ public class Crashed : MonoBehaviour {
 		PlaySound(0);
 		zRandom = Random.Range(-5f, 5f);
 		
-		i = 0;
 		for ( i = 0; i < letters.Length; i++ ){
 			letters[i].eulerAngles = new Vector3(0, 180, 0);
 			Color mat1_color = rend[i].materials[1].color;
@@ -242,9 +241,8 @@ public class Crashed : MonoBehaviour {
 			offset = new Vector3(xOffset, yOffset, 0);
 			
 			letters[i].eulerAngles = new Vector3(0, 180, 0) + offset;
-			float letters_pos  = Random.Range(0.5f, 0.55f);
 			Vector3 letters_lp = letters[i].localPosition;
-			letters_lp.y = letters_pos;
+			letters_lp.y = Random.Range(0.5f, 0.55f);
 			letters[i].localPosition = letters_lp;
 		}
 		
@@ -282,9 +280,8 @@ public class Crashed : MonoBehaviour {
 			rend[i].materials[1].color = Color.white;
 			if( newRec ){ rend[i].materials[0].color = Color.green; }
 			else { letters[i].eulerAngles = new Vector3(0, 180, 0); }
-			float letters_pos  = Random.Range(0.5f, 0.55f);
 			Vector3 letters_lp = letters[i].localPosition;
-			letters_lp.y = letters_pos;
+			letters_lp.y = Random.Range(0.5f, 0.55f);
 			letters[i].localPosition = letters_lp;
 			yield return new WaitForSeconds(0.05f);
 			letters[i].eulerAngles = new Vector3(0, 180, 0) + offset;
@@ -388,8 +385,7 @@ public class Crashed : MonoBehaviour {
 		
 		shakeMgt += Random.Range(0f, 0.25f);
 		
-		Transform hit_t = null;
-		hit_t = hit.transform;
+		Transform hit_t = hit.transform;
 		
 		// A green tile means it is already selected, so a second tap on it launches. Picking the
 		// current level restarts through the ad counter, and picking any other level switches to
@@ -499,8 +495,7 @@ public class Crashed : MonoBehaviour {
 	public void AD(){
 		wait = true;
 		
-		int ad_count;
-		ad_count = PlayerPrefs.GetInt("AD_int");
+		int ad_count = PlayerPrefs.GetInt("AD_int");
 		
 		if( ad_count != -99 ){
 			if( ad_count > 0 ){
@@ -646,9 +641,8 @@ public class Crashed : MonoBehaviour {
 		shakeV = new Vector3(Random.Range(-shakeMgt, shakeMgt), 180 + Random.Range(-shakeMgt, shakeMgt), zRandom + (x *10) + Random.Range(-shakeMgt, shakeMgt));
 		
 		c.orthographicSize = Mathf.Lerp(c.orthographicSize, newFOV, Time.deltaTime * 15);
-		float t_x = Mathf.Lerp(t.position.x, x /2.5f, Time.deltaTime * 5);
 		Vector3 t_pos = t.position;
-		t_pos.x = t_x;
+		t_pos.x = Mathf.Lerp(t.position.x, x /2.5f, Time.deltaTime * 5);
 		t.position = t_pos;
 		t.eulerAngles = shakeV;
 		
@@ -658,9 +652,8 @@ public class Crashed : MonoBehaviour {
 		if( shakeMgt > 0.035f ){ shakeMgt -= Time.deltaTime * 2.5f; }
 		else { shakeMgt = 0.035f; }
 		
-		float textMesh_tx = x;
 		Vector3 textMesh_pos = textMesh_t.position;
-		textMesh_pos.x = textMesh_tx;
+		textMesh_pos.x = x;
 		textMesh_t.position = textMesh_pos;
 		
 		textMesh.lineSpacing = Mathf.Lerp(textMesh.lineSpacing, 0.5f, Time.deltaTime * 7.5f);
@@ -731,8 +724,7 @@ public class Crashed : MonoBehaviour {
 		// This fires once g_float reaches 0.5, about every 25 ms, replacing the text with random
 		// noise while input is blocked.
 		if( Mathf.RoundToInt(g_float) > 0.5f ){
-			string text = "%" + Random.Range(0f, 100f).ToString();
-			textMesh.text = text;
+			textMesh.text = "%" + Random.Range(0f, 100f).ToString();
 			g_float = 0;
 		}
 	}
@@ -762,9 +754,8 @@ public class Crashed : MonoBehaviour {
 	
 	public void Side_Menu_Update(){
 	
-		float c_rect_x = Mathf.MoveTowards(c.rect.x, rect_x, Time.deltaTime);
 		Rect c_rect = c.rect;
-		c_rect.x = c_rect_x;
+		c_rect.x = Mathf.MoveTowards(c.rect.x, rect_x, Time.deltaTime);
 		c.rect = c_rect;
 		
 		cg.alpha = Mathf.MoveTowards(cg.alpha, top_alpha, Time.deltaTime * 5);
@@ -781,14 +772,12 @@ public class Crashed : MonoBehaviour {
 		cg_side.interactable = false;
 		cg_side.blocksRaycasts = false;
 		
-		int c_rect_x = 0;
 		Rect c_rect = c.rect;
-		c_rect.x = c_rect_x;
+		c_rect.x = 0;
 		c.rect = c_rect;
 		
-		int textMesh_color_a = 0;
 		Color textMesh_color = textMesh.color;
-		textMesh_color.a = textMesh_color_a;
+		textMesh_color.a = 0;
 		textMesh.color = textMesh_color;
 		
 		shakeMgt = Random.Range(0.5f, 0.75f);
@@ -834,9 +823,8 @@ public class Crashed : MonoBehaviour {
 			// The loop ends only on exact equality. MoveTowards lands exactly on the target, so it
 			// terminates.
 			while ( c.rect.x != new_x ){
-				float c_rect_x = Mathf.MoveTowards(c.rect.x, new_x, Time.deltaTime);
 				Rect c_rect = c.rect;
-				c_rect.x = c_rect_x;
+				c_rect.x = Mathf.MoveTowards(c.rect.x, new_x, Time.deltaTime);
 				c.rect = c_rect;
 				yield return null;
 			}
@@ -848,9 +836,8 @@ public class Crashed : MonoBehaviour {
 		} else {
 			cg_side.alpha = side_a;
 			while ( c.rect.x != new_x ){
-				float new_rect_x = Mathf.MoveTowards(c.rect.x, new_x, Time.deltaTime);
 				Rect c_rect = c.rect;
-				c_rect.x = new_rect_x;
+				c_rect.x = Mathf.MoveTowards(c.rect.x, new_x, Time.deltaTime);
 				c.rect = c_rect;
 				yield return null;
 			}
