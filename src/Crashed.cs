@@ -178,8 +178,7 @@ public class Crashed : MonoBehaviour {
 		
 		// Record.
 		
-		if( old_time > new_time ){}
-		else { PlayerPrefs.SetFloat(recordName, new_time); }
+		if( old_time <= new_time ){ PlayerPrefs.SetFloat(recordName, new_time); }
 		
 		BroadcastMessage("Check_All");
 		blinked = -1;
@@ -326,22 +325,18 @@ public class Crashed : MonoBehaviour {
 		// and 34, shown as "12:34". The "0" prefixes below pad single digits to two.
 		float old_time_sec = Mathf.Floor(old_time *100) - (old_time_min *100);
 		string old_time_sec_txt = null;
-		if( old_time_sec >= 10 ){ }
-		else { old_time_sec_txt = "0"; }
+		if( old_time_sec < 10 ){ old_time_sec_txt = "0"; }
 		
 		string old_time_min_txt = null;
-		if( old_time_min >= 10 ){ }
-		else { old_time_min_txt = "0"; }
+		if( old_time_min < 10 ){ old_time_min_txt = "0"; }
 		
 		float new_time_min = Mathf.Floor(new_time);
 		float new_time_sec = Mathf.Floor(new_time *100) - (new_time_min *100);
 		string new_time_sec_txt = null;
-		if( new_time_sec >= 10 ){ }
-		else { new_time_sec_txt = "0"; }
+		if( new_time_sec < 10 ){ new_time_sec_txt = "0"; }
 		
 		string new_time_min_txt = null;
-		if( new_time_min >= 10 ){ }
-		else { new_time_min_txt = "0"; }
+		if( new_time_min < 10 ){ new_time_min_txt = "0"; }
 		
 		// On level 0 a run whose whole part is under 7.5 shows the hint text instead of any time
 		// or record.
@@ -463,12 +458,10 @@ public class Crashed : MonoBehaviour {
 								float rec_min = Mathf.Floor(rec);
 								float rec_sec = Mathf.Floor(rec *100) - (rec_min *100);
 								string rec_sec_txt = null;
-								if( rec_sec >= 10 ){ }
-								else { rec_sec_txt = "0"; }
+								if( rec_sec < 10 ){ rec_sec_txt = "0"; }
 								
 								string rec_min_txt = null;
-								if( rec_min >= 10 ){ }
-								else { rec_min_txt = "0"; }
+								if( rec_min < 10 ){ rec_min_txt = "0"; }
 								
 								newText = "^\nbest " + rec_min_txt + rec_min + ":" + rec_sec_txt + rec_sec;
 							}
