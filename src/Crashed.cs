@@ -320,27 +320,27 @@ public class Crashed : MonoBehaviour {
 	public void PlayerScore(){
 		newRec = false;
 		
-		float old_time_min = Mathf.Floor(old_time);
+		float old_time_whole = Mathf.Floor(old_time);
 		// Splits a time into a whole part and two hundredths digits. For example 12.345 gives 12
 		// and 34, shown as "12:34". The "0" prefixes below pad single digits to two.
-		float old_time_sec = Mathf.Floor(old_time *100) - (old_time_min *100);
-		string old_time_sec_txt = null;
-		if( old_time_sec < 10 ){ old_time_sec_txt = "0"; }
+		float old_time_hundredths = Mathf.Floor(old_time *100) - (old_time_whole *100);
+		string old_time_hundredths_txt = null;
+		if( old_time_hundredths < 10 ){ old_time_hundredths_txt = "0"; }
 		
-		string old_time_min_txt = null;
-		if( old_time_min < 10 ){ old_time_min_txt = "0"; }
+		string old_time_whole_txt = null;
+		if( old_time_whole < 10 ){ old_time_whole_txt = "0"; }
 		
-		float new_time_min = Mathf.Floor(new_time);
-		float new_time_sec = Mathf.Floor(new_time *100) - (new_time_min *100);
-		string new_time_sec_txt = null;
-		if( new_time_sec < 10 ){ new_time_sec_txt = "0"; }
+		float new_time_whole = Mathf.Floor(new_time);
+		float new_time_hundredths = Mathf.Floor(new_time *100) - (new_time_whole *100);
+		string new_time_hundredths_txt = null;
+		if( new_time_hundredths < 10 ){ new_time_hundredths_txt = "0"; }
 		
-		string new_time_min_txt = null;
-		if( new_time_min < 10 ){ new_time_min_txt = "0"; }
+		string new_time_whole_txt = null;
+		if( new_time_whole < 10 ){ new_time_whole_txt = "0"; }
 		
 		// On level 0 a run whose whole part is under 7.5 shows the hint text instead of any time
 		// or record.
-		if( TitleScript.levelIndex == 0 && new_time_min < 7.5f ){
+		if( TitleScript.levelIndex == 0 && new_time_whole < 7.5f ){
 			newText = "tap on black";
 		}
 		else {
@@ -348,14 +348,14 @@ public class Crashed : MonoBehaviour {
 			// equal time also plays the record particles.
 			if( old_time > new_time ){
 				newText = "time " 
-					+ new_time_min_txt + new_time_min + ":"
-					+ new_time_sec_txt + new_time_sec + "<color=cyan>/"
-					+ old_time_min_txt + old_time_min + ":"
-					+ old_time_sec_txt + old_time_sec + "</color>";
+					+ new_time_whole_txt + new_time_whole + ":"
+					+ new_time_hundredths_txt + new_time_hundredths + "<color=cyan>/"
+					+ old_time_whole_txt + old_time_whole + ":"
+					+ old_time_hundredths_txt + old_time_hundredths + "</color>";
 			} else {
 				newText = "new record " 
-					+ new_time_min_txt + new_time_min + ":"
-					+ new_time_sec_txt + new_time_sec;
+					+ new_time_whole_txt + new_time_whole + ":"
+					+ new_time_hundredths_txt + new_time_hundredths;
 				newRec = true;
 				nr_ps.Play();
 			}
@@ -455,15 +455,15 @@ public class Crashed : MonoBehaviour {
 						if( rec > 0){
 							if( y == current ){ newText = "^\ncurrent"; }
 							else {
-								float rec_min = Mathf.Floor(rec);
-								float rec_sec = Mathf.Floor(rec *100) - (rec_min *100);
-								string rec_sec_txt = null;
-								if( rec_sec < 10 ){ rec_sec_txt = "0"; }
+								float rec_whole = Mathf.Floor(rec);
+								float rec_hundredths = Mathf.Floor(rec *100) - (rec_whole *100);
+								string rec_hundredths_txt = null;
+								if( rec_hundredths < 10 ){ rec_hundredths_txt = "0"; }
 								
-								string rec_min_txt = null;
-								if( rec_min < 10 ){ rec_min_txt = "0"; }
+								string rec_whole_txt = null;
+								if( rec_whole < 10 ){ rec_whole_txt = "0"; }
 								
-								newText = "^\nbest " + rec_min_txt + rec_min + ":" + rec_sec_txt + rec_sec;
+								newText = "^\nbest " + rec_whole_txt + rec_whole + ":" + rec_hundredths_txt + rec_hundredths;
 							}
 						}
 						else { newText = "^\nnew"; }
